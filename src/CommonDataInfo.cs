@@ -37,7 +37,13 @@ public enum SoundIndex {
     LOW_HP,
 
     //NEW Sound
-    FOOT_STEP
+    FOOT_STEP,
+    HIT_3,
+    TRANSFORM,
+    NORMAL_SKILL,
+    FINAL_SKILL_CHARGE,
+    FINAL_SKILL_LAUNCH,
+    GROUND_SMASH
 }
 
 [System.Serializable]

@@ -96,6 +96,26 @@ public class FingerBeam : BaseSkill {
 	}
 
 	private void CheckHit() {
+		Vector3 center = (startPoint.position + endPoint.position)/2;
+		Vector2 boxSize = new Vector2(Vector3.Distance(startPoint.position, endPoint.position), height);
+		RaycastHit2D[] hits = Physics2D.BoxCastAll(center, boxSize, startPoint.eulerAngles.z, Vector2.zero, 0, targetMask);
+		for (int i = 0; i < hits.Length; i++) {
+			if (hits[i].transform == transform)
+				continue;
+			if (hits[i].collider.CompareTag("KI_BLAST")) {
+				hits[i].collider.GetComponent<BaseSkill>().GetDestroy();
+				continue;
+			}
+			// Each hurtbox is hit once per cast.
+			HitboxArea hitbox = hits[i].collider.GetComponent<HitboxArea>();
+			if (hitbox != null && !hitedId.Contains(hitbox.GetInstanceID())) {
+				hitedId.Add(hitbox.GetInstanceID());
+				HitData hitData = owner.GetHitData(HitDataIndexName.ULTIMATE_MOVE_0);
+				hitbox.parent.OnGetHit(hitData, hits[i].point);
+				Transform fx = owner.effectSpam.SpawnPrefab(hitData.hitFx);
+				fx.position = hits[i].point;
+			}
+		}
 	}
 
 	void OnDrawGizmos() {

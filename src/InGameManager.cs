@@ -165,6 +165,22 @@ public class InGameManager : SingletonMono<InGameManager> {
         npcP2.StartFight();
     }
 
+    // HP the player had lost when the current bout began.
+    private float p1LostHP;
+
+    // Called at every KO. A won bout where the player lost no HP is perfect; in survival each
+    // KO counts and a perfect one adds 5 to the bonus.
+    public void BattleEnd(bool isWin) {
+        float lost = playerP1.maxHP - playerP1.HP;
+        GameManager.I.isPrefectWin = isWin && lost <= p1LostHP;
+        p1LostHP = lost;
+        if (isWin && GameManager.I.gameMode == GameMode.SURVIVAL) {
+            GameManager.I.koCount++;
+            if (GameManager.I.isPrefectWin)
+                GameManager.I.totalBonus += 5;
+        }
+    }
+
     public void ChangeScene() {
 
         GlobalGUI.I.loadMainMenu.ShowBackground(SceneIndex.MainScene);

@@ -12,6 +12,12 @@ public class NPCHitNormalState : BasicState
     private float _runStateTime;
     private float _hitSpeed;
 
+    public NPCHitNormalState(NpcControl fighter)
+    {
+        _stateID = StateID.HitNormalStateID;
+        _parent = fighter;
+    }
+
     public override void EnterState()
     {
         _parent.ForceFacingEnemy();

@@ -11,16 +11,20 @@ public class NPCMoveState : BasicState
     private Vector2 _velocity;
 
     /// <summary>
-    /// This is never assigned here; if it stays at zero, the Lerp factor is zero and velocity never
-    /// changes.
+    /// Velocity eases toward the target speed at this rate per second, as the player's move does.
     /// </summary>
-    private float smoothedMovementFactor;
+    private float smoothedMovementFactor = 20f;
 
     private Vector2 moveSpeed;
     private float timeSpamFX;
 
     public Vector2 moveDirection;
 
+    public NPCMoveState(NpcControl fighter)
+    {
+        _stateID = StateID.MoveStateID;
+        _parent = fighter;
+    }
 
     public override void LoadData()
     {

@@ -30,6 +30,14 @@ public class NPCUltimateMoveState : BasicState
     /// </summary>
     private BaseSkill superSkill;
 
+    public NPCUltimateMoveState(NpcControl fighter)
+    {
+        _stateID = StateID.UltimateMoveStateID;
+        _parent = fighter;
+        prepareFxSpawn = new List<Transform>();
+        auraFxSpawn = new List<Transform>();
+    }
+
     public override void LoadData()
     {
         stateData = _parent.currentPowerData.ultimateMoveData;

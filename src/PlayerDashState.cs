@@ -11,6 +11,12 @@ public class PlayerDashState : BasicState
     private float _runStateTime;
     private bool isAtk;
 
+    public PlayerDashState(PlayerControl fighter)
+    {
+        _stateID = StateID.DashStateID;
+        _parent = fighter;
+    }
+
     public override void LoadData()
     {
         stateData = _parent.currentPowerData.dashStateData;

@@ -10,6 +10,15 @@ public class PlayerDeadState : BasicState
     private float gravity;
     private float friction;
     private Vector2 _velocity;
+
+    public PlayerDeadState(PlayerControl fighter)
+    {
+        _stateID = StateID.DeadStateID;
+        _parent = fighter;
+        gravity = 500f;
+        friction = 500f;
+    }
+
     public override void EnterState()
     {
         if (_parent.moveHandler.isGrounded)
@@ -38,6 +47,8 @@ public class PlayerDeadState : BasicState
 
     public override void ExcuseState()
     {
+        // The landing below runs once: the move flags keep describing the last move.
+        if (_parent.moveHandler.isGrounded) return;
         if (!_parent.moveHandler.isGrounded)
         {
             _velocity.y -= gravity * Time.deltaTime;

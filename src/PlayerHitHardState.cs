@@ -12,6 +12,12 @@ public class PlayerHitHardState: BasicState {
 	float _runStateTime;
     float _hitSpeed;
 
+	public PlayerHitHardState(PlayerControl fighter)
+	{
+		_stateID = StateID.HitHardStateID;
+		_parent = fighter;
+	}
+
 	public override void EnterState ()
 	{
         _parent.canBeDashAtk = true;

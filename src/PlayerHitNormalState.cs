@@ -12,6 +12,12 @@ public class PlayerHitNormalState: BasicState {
 	float _runStateTime;
     float _hitSpeed;
 
+	public PlayerHitNormalState(PlayerControl fighter)
+	{
+		_stateID = StateID.HitNormalStateID;
+		_parent = fighter;
+	}
+
 	public override void EnterState ()
 	{
         _parent.ghostEffect.SetSprSortingOrder(0);

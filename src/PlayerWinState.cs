@@ -12,6 +12,13 @@ public class PlayerWinState : BasicState
 
 	Vector2 _velocity;
 
+	public PlayerWinState(PlayerControl fighter)
+	{
+		_stateID = StateID.WinStateID;
+		_parent = fighter;
+		gravity = 500f;
+	}
+
 	public override void EnterState ()
 	{
 		SingletonMono<GameManager>.I.isWin = true;

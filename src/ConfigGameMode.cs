@@ -1,0 +1,6 @@
+/// <summary>
+/// Game mode table; its rows follow the GameMode order.
+/// </summary>
+public class ConfigGameMode : BNDataTable<ConfigGameModeRecord>
+{
+}

@@ -1,0 +1,4 @@
+// Placeholder current state before the fight starts.
+public class NullState : BasicState
+{
+}
