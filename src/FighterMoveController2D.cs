@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class FighterMoveController2D : MonoBehaviour
 {
-    [HideInInspector] public Vector2 velocity;
-    [HideInInspector] public bool becameGroundedThisFrame, hitWall, hitSky;
+    public Vector2 velocity;
+    public bool becameGroundedThisFrame, hitWall, hitSky;
 
     Transform _trans;
     BaseCharacter fighter;

@@ -21,13 +21,13 @@ public class NPCHitNormalState : BasicState
     public override void EnterState()
     {
         _parent.ForceFacingEnemy();
-        // Only Vertical and Right pick an animation; any other direction keeps the clip that was
-        // already playing.
+        // Only Vertical and Horizontal pick an animation, as in the player's twin; any other
+        // direction keeps the clip that was already playing.
         if (hitData.hitDirection == HitDirection.Vertical)
         {
             _parent.animator.Play(AnimationIndex.HIT_NORMAL_0);
         }
-        else if (hitData.hitDirection == HitDirection.Right)
+        else if (hitData.hitDirection == HitDirection.Horizontal)
         {
             _parent.animator.Play(AnimationIndex.HIT_NORMAL_1);
         }
@@ -49,7 +49,7 @@ public class NPCHitNormalState : BasicState
         {
             _parent.animator.Play(AnimationIndex.HIT_NORMAL_0);
         }
-        else if (hitData.hitDirection == HitDirection.Right)
+        else if (hitData.hitDirection == HitDirection.Horizontal)
         {
             _parent.animator.Play(AnimationIndex.HIT_NORMAL_1);
         }

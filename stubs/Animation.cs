@@ -55,9 +55,13 @@ namespace UnityEngine
         // Not Unity's: the state last played, for the host's printing.
         public string currentStateName { get; private set; }
 
-        // Playing a state (re)starts its clip from the beginning.
+        // Playing a state starts its clip from the beginning; the state already playing goes on, as in Unity.
         public void Play(string stateName)
         {
+            if (stateName == currentStateName)
+            {
+                return;
+            }
             currentStateName = stateName;
             clip = controller == null ? null : Array.Find(controller.animationClips, c => c.name == stateName);
             clipTime = 0;
