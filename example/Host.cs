@@ -190,7 +190,8 @@ public static partial class Host
         }
     }
 
-    // A click reaches a button only when it is shown and interactable, as a touch would.
+    // A click reaches a button only when it is shown and interactable, as a touch would; repeats of
+    // an "every" line print only the clicks that land.
     static void Click(string path, string text)
     {
         var found = new List<Button>();
@@ -198,8 +199,10 @@ public static partial class Host
             Find(r.transform, "", path, found);
         string why = found.Count == 0 ? "no such button" : found.Count > 1 ? found.Count + " buttons of that name, give a path like PARENT/" + path
             : !found[0].gameObject.activeInHierarchy ? "not shown" : !found[0].interactable ? "not interactable" : null;
-        if (text != null || why != null)
-            Say(why == null ? text : (text ?? "> click " + path) + ": " + why);
+        if (text != null)
+            Say(why == null ? text : text + ": " + why);
+        else if (why == null)
+            Say("> click " + path);
         if (why == null)
             found[0].onClick.Invoke();
     }
