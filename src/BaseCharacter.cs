@@ -81,16 +81,21 @@ public abstract class BaseCharacter : MonoBehaviour
     }
 
     /// <summary>
-    /// Animation event of the attack clips. The strike lands when the opponent's hurtbox lies
-    /// within atkRange in the opponent's direction.
+    /// Animation event of the attack clips. The strike lands when the opponent's hurtbox overlaps
+    /// the reach of atkRange in the opponent's direction, even when the fighters stand together.
     /// </summary>
     public void AtkEvent(string hitDataIndexName)
     {
         currentHitDataIndex = (HitDataIndexName)System.Enum.Parse(typeof(HitDataIndexName), hitDataIndexName);
-        RaycastHit2D hit = Physics2D.Raycast(_trans.position, (_oppenent._trans.position - _trans.position).normalized, atkRange, opMask);
-        if (hit && hit.collider.GetComponent<HitboxArea>() != null)
+        Vector2 dir = (_oppenent._trans.position - _trans.position).normalized;
+        float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
+        foreach (RaycastHit2D hit in Physics2D.BoxCastAll((Vector2)_trans.position + dir * atkRange / 2, new Vector2(atkRange, 1), angle, Vector2.zero, 0, opMask))
         {
-            hitOpponent(hit.point);
+            if (hit.collider.GetComponent<HitboxArea>() != null)
+            {
+                hitOpponent(hit.point);
+                return;
+            }
         }
     }
 

@@ -165,6 +165,7 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
     }
 
     public static class Random
