@@ -35,14 +35,15 @@ public class FighterMoveController2D : MonoBehaviour
         _trans.position = new Vector3(x, y, pos.z);
     }
 
-    // An attack lunge: it stops before it would enter the opponent's hurtbox.
+    // An attack lunge: it stops where the bodies meet, half a reach before the opponent's hurtbox,
+    // so that strikes and shots from there still land.
     public void moveATK(Vector2 delta)
     {
-        RaycastHit2D hit = Physics2D.Raycast(_trans.position, delta, delta.magnitude, fighter.opMask);
+        float gap = fighter.atkRange / 2;
+        RaycastHit2D hit = Physics2D.Raycast(_trans.position, delta, delta.magnitude + gap, fighter.opMask);
         if (hit)
         {
-            // One unit short, so that casts from the new position still find the hurtbox.
-            delta = delta.normalized * Mathf.Max(0, hit.distance - 1);
+            delta = delta.normalized * Mathf.Max(0, hit.distance - gap);
         }
         move(delta);
     }
