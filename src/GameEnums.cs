@@ -6,7 +6,7 @@ public enum StateID
 
 public enum HitType { Normal, Hard, Broken }
 
-public enum HitDirection { None, Vertical, Horizontal, Right, Left }
+public enum HitDirection { None, Vertical, Horizontal, Right }
 
 public enum HitDataIndexName
 {
@@ -19,8 +19,8 @@ public enum GameMode { TRANING, SURVIVAL, CAMPAIN, VERSUS }
 
 public enum GameDifficult { EASY, MEDIUM, HARD }
 
-public enum MusicIndex { MENU, BATTLE }
+public enum MusicIndex { BATTLE }
 
 public enum MenuSoundIndex { BACK, CHOOSE, CLICK, SELECT }
 
-public enum SceneIndex { MainScene, BattleScene }
+public enum SceneIndex { MainScene }
