@@ -231,14 +231,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] types) : this(name, Array.IndexOf(types, typeof(RectTransform)) >= 0)
-        {
-            foreach (Type t in types)
-            {
-                AddComponent(t);
-            }
-        }
-
         internal GameObject(string name, bool rect)
         {
             this.name = name;

@@ -55,11 +55,6 @@ namespace UnityEngine
             return asset;
         }
 
-        public static T Load<T>(string path) where T : Object
-        {
-            return Resolve(Load(path), typeof(T)) as T;
-        }
-
         static Object Resolve(Object asset, Type type)
         {
             return asset is GameObject g && typeof(Component).IsAssignableFrom(type) ? g.GetComponent(type) : asset;

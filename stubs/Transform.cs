@@ -110,12 +110,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(0, 0, value.z); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return Quaternion.Euler(0, 0, angle).eulerAngles; }
-            set { angle = value.z; }
-        }
-
         public Vector3 right
         {
             get { return Turn(Vector3.right, worldAngle); }
