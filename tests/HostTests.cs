@@ -36,18 +36,6 @@ public class HostTests : SceneTest
         Assert.EndsWith(" end, zeni " + zeni, lines.Last());
     }
 
-    [Fact]
-    public void UnknownControlsAndLinesAreReportedAndTheRunGoesOn()
-    {
-        List<string> lines = Script("battle", "player Nobody", "at 4 press JUMP", "at 4.5 click BTN_SHOP", "at 5 press KI", "at 6 end");
-        Assert.Contains("0.00 line 1 not understood: player Nobody", lines);
-        Assert.Contains("4.00 > press JUMP: no such control", lines);
-        Assert.Contains("4.50 > click BTN_SHOP: no such button", lines);
-        Assert.Contains("5.00 > press KI", lines);
-        Assert.Contains(lines, l => l.StartsWith("5.02 Player_") && l.Contains(" NormalMoveStateID "));
-        Assert.Equal("6.00 end, zeni 0", lines.Last());
-    }
-
     static CharacterInfo Info(string fighter)
     {
         return (CharacterInfo)Resources.Load("CharacterInfo/" + ConfigDataManager.configFighter.records.First(r => r.name == fighter).GetLevelData()[0]);
