@@ -34,10 +34,11 @@ public class DataManager : SingletonMono<DataManager>
             saveData = new GameSaveData();
             saveData.InitData();
         }
-        // Daily tasks start afresh on the first login of a day.
+        // Daily tasks and the reward-video count start afresh on the first login of a day.
         if (saveData.lastLogin.Date != DateTime.Today)
         {
             saveData.dailyTask = new Dictionary<int, DailyTaskData>();
+            saveData.rewardVideoView = 0;
         }
         saveData.lastLogin = DateTime.Now;
         Save();

@@ -95,14 +95,18 @@ public class DataTests : SceneTest
     }
 
     [Fact]
-    public void Save_ANewDayStartsTheDailyTasksAfreshAndKeepsTheZeni()
+    public void Save_ANewDayStartsTheDailyTasksAndTheRewardVideoCountAfreshAndKeepsTheZeni()
     {
         WriteSave(30, 1, (1, Missions[0].target), (5, 1));
+        JObject save = JObject.Parse(File.ReadAllText(SavePath));
+        save["rewardVideoView"] = 5;
+        File.WriteAllText(SavePath, save.ToString());
         List<string> lines = Script("menu", "at 0.5 click TASK_1/BTN_CLAIM", "at 1 end");
         Assert.EndsWith(Progress(0, Missions[0].target, false, false), Row(lines, 1));
         Assert.EndsWith(Progress(0, Missions[4].target, false, false), Row(lines, 5));
         Assert.Contains("0.50 > click TASK_1/BTN_CLAIM: not interactable", lines);
         Assert.Equal("1.00 end, zeni 30", lines.Last());
+        Assert.Equal(0, DataManager.I.saveData.rewardVideoView);
         Assert.Equal(DateTime.Today, DataManager.I.saveData.lastLogin.Date);
     }
 
