@@ -91,7 +91,8 @@ public abstract class BaseCharacter : MonoBehaviour
         float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
         foreach (RaycastHit2D hit in Physics2D.BoxCastAll((Vector2)_trans.position + dir * atkRange / 2, new Vector2(atkRange, 1), angle, Vector2.zero, 0, opMask))
         {
-            if (hit.collider.GetComponent<HitboxArea>() != null)
+            HitboxArea hitbox = hit.collider.GetComponent<HitboxArea>();
+            if (hitbox != null && hitbox.parent == _oppenent)
             {
                 hitOpponent(hit.point);
                 return;

@@ -135,6 +135,12 @@ public class BattleFlowTests : SceneTest
         Assert.Equal(StateID.NullStateID, next.stateID);
         Seconds(3);
         Assert.NotEqual(StateID.NullStateID, next.stateID);
+        // A strike at the fallen body, the newcomer out of reach beyond it, hurts nobody.
+        P.transform.position = at - new Vector3(60, 0, 0);
+        next.transform.position = new Vector3(600, at.y, 0);
+        float hp = next.HP;
+        P.AtkEvent("ATK_COMBO_0");
+        Assert.Equal(hp, next.HP);
         Assert.Equal("hidden", Shown());
         KO(P);
         Assert.Equal("RESULT x10 x5; BTN_CLAIM BTN_CLAIM_ADS", Shown());
