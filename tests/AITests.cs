@@ -43,6 +43,8 @@ public class AITests : SceneTest
     [Fact]
     public void ClosesInOnAStandingPlayerAndStrikesInsideMeleeRange()
     {
+        // A seed whose first task is the approach.
+        UnityEngine.Random.InitState(4);
         Battle();
         List<Entry> e = Watch(8);
         int k = Enumerable.Range(1, e.Count - 2).First(i => e[i].S == StateID.AtkComboStateID && e[i - 1].S == StateID.MoveStateID);

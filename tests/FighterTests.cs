@@ -205,8 +205,8 @@ public class FighterTests : SceneTest
     [Fact]
     public void SuperMove_RushesAndStrikesOnContact()
     {
+        // From the spawn points, with the NPC's reactions running: the push hit must not shove it out of the strike's reach.
         Battle();
-        Npc.enabled = false;
         CF2Input.SetButton("CHARGE", true);
         Seconds(0.1f);
         Press("ATK");
