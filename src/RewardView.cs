@@ -114,16 +114,8 @@ public class RewardView : View
 
     public void OnClaimAds()
     {
-        // Amounts double as soon as the button is pressed, before the video plays. Hiding the
-        // button stops a second doubling from this path.
-        reward *= 2;
-        bonus *= 2;
-        LBL_REWARD.text = string.Format("x{0}", reward);
-        LBL_BONUS.text = string.Format("x{0}", bonus);
-        BTN_CLAIM_ADS.SetActive(false);
-        SingletonMono<DataManager>.I.saveData.rewardVideoView++;
-
-        SingletonMono<DataManager>.I.UpdateDailyMission(4, 1);
+        // Amounts double only once the video reports that it finished.
+        SingletonMono<AdsManager>.I.ShowRewardVideo(OnRewardVideoFinished);
 
         // This is a static call into an Android Java class, so it only runs on Android builds.
         AndroidJavaClass jc = new AndroidJavaClass("com.hatred.regret.Ryze");
@@ -156,8 +148,8 @@ public class RewardView : View
     }
 
     /// <summary>
-    /// This applies the same doubling, view count and mission update as OnClaimAds, but only when
-    /// the video reports that it finished.
+    /// This applies the doubling, view count and mission update of OnClaimAds, but only when the
+    /// video reports that it finished. Hiding the button stops a second doubling.
     /// </summary>
     private void OnRewardVideoFinished(bool isFinished)
     {

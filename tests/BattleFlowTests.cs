@@ -80,7 +80,7 @@ public class BattleFlowTests : SceneTest
     }
 
     [Fact]
-    public void ClaimPaysAndSavesTheRewardAndClaimWithAdsDoublesItOnce()
+    public void ClaimPaysAndSavesTheRewardAndClaimWithAdsDoublesItOnceTheVideoFinishes()
     {
         Battle(GameMode.CAMPAIN);
         KO(Npc);
@@ -90,6 +90,10 @@ public class BattleFlowTests : SceneTest
 
         Battle(GameMode.VERSUS);
         KO(Npc);
+        Click(View.BTN_CLAIM_ADS);
+        Assert.Equal("YOU WIN x15 x5; BTN_CLAIM BTN_CLAIM_ADS", Shown());
+        Assert.Equal(0, DataManager.I.saveData.rewardVideoView);
+        AdsManager.I.rewardVideoFinished = true;
         Click(View.BTN_CLAIM_ADS);
         Assert.Equal("YOU WIN x30 x10; BTN_CLAIM", Shown());
         Assert.Equal(1, DataManager.I.saveData.rewardVideoView);
@@ -176,6 +180,7 @@ public class BattleFlowTests : SceneTest
         Battle(GameMode.CAMPAIN);
         KO(Npc);
         DataManager.I.saveData.rewardVideoView = 4;
+        AdsManager.I.rewardVideoFinished = true;
         Click(View.BTN_CLAIM_ADS);
 
         Battle(GameMode.VERSUS);
