@@ -48,14 +48,7 @@ public class NPCDeadState : BasicState
         if (!_parent.moveHandler.isGrounded)
         {
             _velocity.y -= gravity * Time.deltaTime;
-            if (_velocity.x > 0)
-            {
-                _velocity.x = _velocity.x - friction * Time.deltaTime;
-            }
-            else
-            {
-                _velocity.x = 0f;
-            }
+            _velocity.x = Mathf.MoveTowards(_velocity.x, 0, friction * Time.deltaTime);
             _parent.moveHandler.move(_velocity * Time.deltaTime);
             _velocity = _parent.moveHandler.velocity;
             // Landing finishes the death as a grounded entry does. It is checked only after a

@@ -52,14 +52,7 @@ public class PlayerDeadState : BasicState
         if (!_parent.moveHandler.isGrounded)
         {
             _velocity.y -= gravity * Time.deltaTime;
-            if (_velocity.x > 0)
-            {
-                _velocity.x = _velocity.x - friction * Time.deltaTime;
-            }
-            else
-            {
-                _velocity.x = 0;
-            }
+            _velocity.x = Mathf.MoveTowards(_velocity.x, 0, friction * Time.deltaTime);
 
             _parent.moveHandler.move(_velocity * Time.deltaTime);
             // Velocity is read back from the move controller so that its collision result carries

@@ -334,16 +334,17 @@ public class FighterTests : SceneTest
         Assert.Equal(bounces, P.canBeDashAtk);
     }
 
-    // Both airborne; the loser falls to the ground before lying dead, the other one wins.
+    // Both airborne; the loser, facing right, falls to the ground pushed away from the winner before lying dead, the other one wins.
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
     public void AtZeroHP_FallsDead_OpponentWins(bool playerLoses)
     {
         Battle();
-        Put(P, -40, 0);
-        Put(Npc, 40, 0);
         BaseCharacter loser = playerLoses ? P : Npc, winner = playerLoses ? Npc : P;
+        Put(loser, -40, 0);
+        Put(winner, 40, 0);
+        Npc.UpdateFacingEnemy();
         loser.HP = 10;
         winner.AtkEvent("ATK_COMBO_0");
         Assert.Equal(StateID.DeadStateID, loser.stateID);
@@ -351,6 +352,7 @@ public class FighterTests : SceneTest
         Assert.True(playerLoses ? Npc.currentState == Npc.winState : P.stateID == StateID.WinStateID);
         Seconds(2);
         Assert.Equal(-200, Pos(loser).y);
+        Assert.InRange(Mathf.Abs(Pos(loser).x), 200, 300);
         Assert.Equal(AnimationIndex.DEAD, loser.animator.currentStateName);
         Assert.Equal(!playerLoses, SingletonMono<GameManager>.I.isWin);
     }
