@@ -80,7 +80,7 @@ public class NPCAtkComboState : BasicState
             _parent.moveHandler.moveATK(frameVelocity);
             if (_atkSpeed > 0f)
             {
-                _atkSpeed -= stateData.friction * Time.deltaTime;
+                _atkSpeed = Mathf.Max(0f, _atkSpeed - stateData.friction * Time.deltaTime);
             }
             else
             {

@@ -83,7 +83,7 @@ public class PlayerAtkComboState : BasicState
             if (_atkSpeed > 0) {
                 // The slowdown is linear. With spdMax 600 and friction 3000, speed reaches zero
                 // after 0.2 s.
-                _atkSpeed -= stateData.friction * Time.deltaTime;
+                _atkSpeed = Mathf.Max(0, _atkSpeed - stateData.friction * Time.deltaTime);
             }
             else {
                 _atkSpeed = 0;
