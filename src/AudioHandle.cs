@@ -13,8 +13,7 @@ public class AudioHandle : MonoBehaviour {
         if (isMute)
             return;
 
-        int len;
-        len = _soundList.Length;
+        int len = _soundList.Length;
         sounds = new Sound[len];
 
         for (int i = 0; i < len; i++)
@@ -22,7 +21,7 @@ public class AudioHandle : MonoBehaviour {
             sounds[i] = new Sound(_soundList[i]);
             // Sources live on new root objects, not under this one, so they are not destroyed with
             // the fighter.
-            GameObject _object = new GameObject(gameObject.name+"_sound_"+i.ToString());
+            GameObject _object = new GameObject(gameObject.name+"_sound_"+i);
             sounds[i].SetSource(_object.AddComponent<AudioSource>());
         }
 
@@ -33,8 +32,7 @@ public class AudioHandle : MonoBehaviour {
         if (isMute)
             return;
 
-        int len;
-        len = _soundList.Length;
+        int len = _soundList.Length;
         for (int i = 0; i < len; i++)
         {
             // Matches by position and expects no more entries than InitAudio created.
@@ -47,8 +45,7 @@ public class AudioHandle : MonoBehaviour {
         if (isMute)
             return;
 
-        int len;
-        len = sounds.Length;
+        int len = sounds.Length;
         for (int i = 0; i < len; i++)
         {
             // Only the first entry with this index plays; later duplicates are never reached.
@@ -66,8 +63,7 @@ public class AudioHandle : MonoBehaviour {
         if (isMute)
             return;
 
-        int len;
-        len = sounds.Length;
+        int len = sounds.Length;
         for (int i = 0; i < len; i++)
         {
             if (sounds[i].soundData.soundIndex == _index)
@@ -83,8 +79,7 @@ public class AudioHandle : MonoBehaviour {
         if (isMute)
             return;
 
-        int len;
-        len = sounds.Length;
+        int len = sounds.Length;
         for (int i = 0; i < len; i++)
         {
             if (sounds[i].soundData.soundIndex == _index)
@@ -102,8 +97,7 @@ public class AudioHandle : MonoBehaviour {
         if (isMute)
             return;
 
-        int len;
-        len = sounds.Length;
+        int len = sounds.Length;
         for (int i = 0; i < len; i++)
         {
             // Ignores the index and pauses every sound.
@@ -117,8 +111,7 @@ public class AudioHandle : MonoBehaviour {
         if (isMute)
             return;
 
-        int len;
-        len = sounds.Length;
+        int len = sounds.Length;
         for (int i = 0; i < len; i++)
         {
             // Ignores the index and resumes every sound.

@@ -96,9 +96,8 @@ public class NPCUltimateMoveState : BasicState
             _parent.canBeDashAtk = false;
         }
 
-        int lengh;
-        lengh = stateData.prepareFx.Length;
-        for (int i = 0; i < lengh; i++)
+        int length = stateData.prepareFx.Length;
+        for (int i = 0; i < length; i++)
         {
             // Each effect spawns once, when its timeCreate has passed; the counter stops it
             // respawning. This relies on entries being sorted by timeCreate.
@@ -109,8 +108,8 @@ public class NPCUltimateMoveState : BasicState
             }
         }
 
-        lengh = stateData.auraFx.Length;
-        for (int i = 0; i < lengh; i++)
+        length = stateData.auraFx.Length;
+        for (int i = 0; i < length; i++)
         {
             if (stateData.auraFx[i].timeCreate < _runStateTime && spawnAuraFxIndex <= i)
             {
@@ -182,15 +181,14 @@ public class NPCUltimateMoveState : BasicState
     #region function for ultimate skill
     private void AddPrefabs()
     {
-        int lenth;
-        lenth = stateData.prepareFx.Length;
-        for (int i = 0; i < lenth; i++)
+        int length = stateData.prepareFx.Length;
+        for (int i = 0; i < length; i++)
         {
             _parent.effectSpam.AddNewPrefab(stateData.prepareFx[i].prefab, 1, 5);
         }
 
-        lenth = stateData.auraFx.Length;
-        for (int i = 0; i < lenth; i++)
+        length = stateData.auraFx.Length;
+        for (int i = 0; i < length; i++)
         {
             _parent.effectSpam.AddNewPrefab(stateData.auraFx[i].prefab, 1, 5);
         }
