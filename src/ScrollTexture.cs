@@ -12,8 +12,8 @@ public class ScrollTexture : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        // Despite the name, the offset goes on the x axis and grows with total game time.
-        float offsetY = Time.time * scrollSpeed;
-        rend.material.SetTextureOffset("_MainTex", new Vector2(offsetY, 0f));
+        // The x offset grows with total game time.
+        float offsetX = Time.time * scrollSpeed;
+        rend.material.SetTextureOffset("_MainTex", new Vector2(offsetX, 0f));
 	}
 }
