@@ -119,7 +119,7 @@ public class AIControl : MonoBehaviour
         DashOrEndTask(record.dash_atk_combo_rate);
     }
 
-    public void NormalMoveThinging()
+    public void NormalMoveThinking()
     {
         if (npc.normalMoveState.CanEnterState() && Rate(record.normal_skill_rate))
         {
@@ -131,7 +131,7 @@ public class AIControl : MonoBehaviour
         }
     }
 
-    public void StrongAtkThinging()
+    public void StrongAtkThinking()
     {
         DashOrEndTask(record.dash_atk_strong_rate);
     }

@@ -30,7 +30,7 @@ public class DailyTaskPanel : MonoBehaviour
         // Labels and click listeners are set only once, but progress is refreshed on every call.
         if (!isSetup)
         {
-            SettupDailyTaskList();
+            SetupDailyTaskList();
             isSetup = true;
         }
         return LoadDailyTaskData();
@@ -38,7 +38,7 @@ public class DailyTaskPanel : MonoBehaviour
 
     private bool LoadDailyTaskData()
     {
-        bool isAvaible = false;
+        bool isAvailable = false;
         var length = dailyTaskList.Length;
         for (int i = 0; i < length; i++)
         {
@@ -58,7 +58,7 @@ public class DailyTaskPanel : MonoBehaviour
                 {
                     dailyTaskList[i].LBL_TASK_PROGRESS.text = string.Format("PROGRESS: {0}/{1}", mission.target, mission.target);
                     dailyTaskList[i].BTN_CLAIM.interactable = true;
-                    isAvaible = true;
+                    isAvailable = true;
                 }
                 else
                 {
@@ -68,10 +68,10 @@ public class DailyTaskPanel : MonoBehaviour
                 dailyTaskList[i].LBL_CLAIM.text = "CLAIM";
             }
         }
-        return isAvaible;
+        return isAvailable;
     }
 
-    private void SettupDailyTaskList()
+    private void SetupDailyTaskList()
     {
         var length = dailyTaskList.Length;
         for (int i = 0; i < length; i++)

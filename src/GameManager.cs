@@ -55,7 +55,7 @@ public class GameManager : SingletonMono<GameManager>
     }
 
     // A replay keeps the fighters and the map; only the result is cleared.
-    public void ResetVernusMatch()
+    public void ResetVersusMatch()
     {
         ClearToMenu();
     }

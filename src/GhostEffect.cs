@@ -16,7 +16,7 @@ public class GhostEffect : MonoBehaviour {
     Transform m_Trans;
     private int destroyFrame = 15;
     private float alpha;
-    private int frameSpawm;
+    private int frameSpawn;
 
     // Use this for initialization
     void Start()
@@ -51,14 +51,14 @@ public class GhostEffect : MonoBehaviour {
 		if (isActive) {
 
             //Sinh ra quỹ đạo Ghost trail
-            if (frameSpawm <= 0)
+            if (frameSpawn <= 0)
             {
                 SpawnTrailPart();
                 // One trail part every third frame: spawn on one frame, then skip two.
-                frameSpawm = 2;
+                frameSpawn = 2;
             }
             else {
-                frameSpawm -= 1;
+                frameSpawn -= 1;
             }
 			float _alpha = alpha;
 			// Alpha falls evenly from newest to oldest. Alpha 0.9 with 3 parts gives 0.6, 0.3 and

@@ -111,11 +111,11 @@ public class InGameManager : SingletonMono<InGameManager> {
 
         // Runs before the coroutine, whose CreateNPC reads GameManager.I.npc.
         GameManager.I.NextEnemy();
-        StartCoroutine(SpawmNewNpc());
+        StartCoroutine(SpawnNewNpc());
 
     }
 
-    IEnumerator SpawmNewNpc() {
+    IEnumerator SpawnNewNpc() {
         // Waits one frame before the new opponent is built.
         yield return null;
         BaseCharacter _oldEnemy = npcP2;

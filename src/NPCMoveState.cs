@@ -72,12 +72,12 @@ public class NPCMoveState : BasicState
                 if (_parent.isFacingRight)
                 {
                     _parent.animator.Play(AnimationIndex.MOVE_FORWARD);
-                    SpawmMoveForwardFX();
+                    SpawnMoveForwardFX();
                 }
                 else
                 {
                     _parent.animator.Play(AnimationIndex.MOVE_BACK);
-                    SpawmMoveBackFX();
+                    SpawnMoveBackFX();
                 }
             }
             else if (moveDirection.x < 0)
@@ -87,12 +87,12 @@ public class NPCMoveState : BasicState
                 if (!_parent.isFacingRight)
                 {
                     _parent.animator.Play(AnimationIndex.MOVE_FORWARD);
-                    SpawmMoveForwardFX(true);
+                    SpawnMoveForwardFX(true);
                 }
                 else
                 {
                     _parent.animator.Play(AnimationIndex.MOVE_BACK);
-                    SpawmMoveBackFX();
+                    SpawnMoveBackFX();
                 }
             }
         }
@@ -128,7 +128,7 @@ public class NPCMoveState : BasicState
         }
     }
 
-    private void SpawmMoveForwardFX(bool isFlip = false)
+    private void SpawnMoveForwardFX(bool isFlip = false)
     {
         if (_parent.moveHandler.isGrounded && timeSpamFX < 0)
         {
@@ -138,7 +138,7 @@ public class NPCMoveState : BasicState
             timeSpamFX = 0.1f;
         }
     }
-    private void SpawmMoveBackFX()
+    private void SpawnMoveBackFX()
     {
         if (_parent.moveHandler.isGrounded && timeSpamFX < 0)
         {

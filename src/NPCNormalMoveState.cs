@@ -68,7 +68,7 @@ public class NPCNormalMoveState : BasicState
         // After endTime the AI decides whether to chain another punch or stop.
         if (_runStateTime > stateData.endTime)
         {
-            _parent.aiControl.NormalMoveThinging();
+            _parent.aiControl.NormalMoveThinking();
         }
     }
     public override void ExitState()

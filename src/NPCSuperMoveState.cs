@@ -85,7 +85,7 @@ public class NPCSuperMoveState : BasicState
         {
             if (_runStateTime > stateData.endAtkTime)
             {
-                _parent.aiControl.StrongAtkThinging();
+                _parent.aiControl.StrongAtkThinking();
             }
         }
         else

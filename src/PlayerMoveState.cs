@@ -67,11 +67,11 @@ public class PlayerMoveState : BasicState
 				if(_parent.isFacingRight)
 				{
 					_parent.animator.Play(AnimationIndex.MOVE_FORWARD);
-					SpawmMoveForwardFX(false);
+					SpawnMoveForwardFX(false);
 				}else
 				{
 					_parent.animator.Play(AnimationIndex.MOVE_BACK);
-					SpawmMoveBackFX();
+					SpawnMoveBackFX();
 				}
 
 			}else if(_parent.inputCtr.moveX < 0)
@@ -79,11 +79,11 @@ public class PlayerMoveState : BasicState
 				if(!_parent.isFacingRight)
 				{
 					_parent.animator.Play(AnimationIndex.MOVE_FORWARD);
-					SpawmMoveForwardFX(true);
+					SpawnMoveForwardFX(true);
 				}else
 				{
 					_parent.animator.Play(AnimationIndex.MOVE_BACK);
-					SpawmMoveBackFX();
+					SpawnMoveBackFX();
 				}
 			}
 		}else
@@ -117,7 +117,7 @@ public class PlayerMoveState : BasicState
 		}
 	}
 
-	void SpawmMoveForwardFX(bool isFlip)
+	void SpawnMoveForwardFX(bool isFlip)
 	{
 		if(_parent.moveHandler.isGrounded && timeSpamFX < 0)
 		{
@@ -127,7 +127,7 @@ public class PlayerMoveState : BasicState
 		}
 	}
 
-	void SpawmMoveBackFX()
+	void SpawnMoveBackFX()
 	{
 		if(_parent.moveHandler.isGrounded && timeSpamFX < 0)
 		{

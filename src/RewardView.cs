@@ -134,7 +134,7 @@ public class RewardView : View
         SingletonMono<AudioManager>.I.PlaySound(MenuSoundIndex.SELECT);
         if (SingletonMono<GameManager>.I.gameMode == GameMode.VERSUS)
         {
-            SingletonMono<GameManager>.I.ResetVernusMatch();
+            SingletonMono<GameManager>.I.ResetVersusMatch();
         }
         else
         {
