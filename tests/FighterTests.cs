@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using static HitDataIndexName;
 
-// The player's jobs (issue 4) in the battle scene. P spawns at (-200,-200), the NPC at (200,-200);
-// the map spans x -600..600, y -200 (ground)..400 (sky). Where the job is the player's own, the NPC
+// The player's moves in the battle scene. P spawns at (-200,-200), the NPC at (200,-200);
+// the map spans x -600..600, y -200 (ground)..400 (sky). Where a move is the player's own, the NPC
 // is switched off (Npc.enabled = false): its AI would only add noise, yet hits still reach it.
 public class FighterTests : SceneTest
 {
