@@ -24,7 +24,7 @@ public class NPCUltimateMoveState : BasicState
 
     private Vector3 atkDirection;
     private bool hitUltimateMove;
-    private float _pushUltimateMoveSpd;
+    private float _pushUltimateMoveDelay;
     /// <summary>
     /// Holds the launched projectile so a push-back contest can drive its push speed.
     /// </summary>
@@ -129,14 +129,14 @@ public class NPCUltimateMoveState : BasicState
         // at 0 and becomes negative after a frame, so the first push follows right after that.
         if (hitUltimateMove)
         {
-            if (_pushUltimateMoveSpd < 0)
+            if (_pushUltimateMoveDelay < 0)
             {
-                _pushUltimateMoveSpd = Random.Range(0f, 0.4f);
+                _pushUltimateMoveDelay = Random.Range(0f, 0.4f);
                 superSkill.OwnerPushSpeed(stateData.pushSpeed);
             }
             else
             {
-                _pushUltimateMoveSpd -= Time.deltaTime;
+                _pushUltimateMoveDelay -= Time.deltaTime;
             }
         }
 
